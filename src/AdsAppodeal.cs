@@ -26,7 +26,7 @@ public class AdsAppodeal : MonoBehaviour, AdsImplementation, IInterstitialAdList
 
     public string AppID
     {
-        get { return Singleton<DataLoader>.Instance.InfoshellData.APPODEAL_ADS_APP_ID_ANDROID; }
+        get { return Singleton<DataLoader>.Instance.GarlevanData.APPODEAL_ADS_APP_ID_ANDROID; }
     }
 
     public void Initialize()

@@ -1,3 +1,8 @@
+// include to aggregation services
+/// <summary>
+/// Each analytics service implements all five methods, so a new event type needs a method in
+/// every implementation.
+/// </summary>
 public interface IAnalyticImplementation
 {
     #region События

@@ -52,7 +52,7 @@ public class UIDialogRateMe : UIDialogBase {
         }
 
         yield return new WaitForSeconds(0.3f);
-        Application.OpenURL(Singleton<DataLoader>.Instance.InfoshellData.StoreAppURL);
+        Application.OpenURL(Singleton<DataLoader>.Instance.GarlevanData.StoreAppURL);
         Singleton<AnalyticsManager>.Instance.EventFire(new RateMeClickEvent() { Intent = RateMeClickEvent.eIntent.Rate, Stars = btnid + 1 });
         Hide();
     }

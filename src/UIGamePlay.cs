@@ -209,6 +209,7 @@ public class UIGamePlay : MonoBehaviour {
         }
 
         Singleton<SoundManager>.Instance.PlayClickSound();
+        Singleton<AnalyticsManager>.Instance.EventFire(new PauseGameEvent());
         // The continue callback unpauses; the game is paused right after Show because Show only
         // sets up the dialog.
         pauseDialog.Show(() => {
