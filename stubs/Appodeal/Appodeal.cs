@@ -71,7 +71,7 @@ namespace AppodealAds.Unity.Api
             if (adTypes == INTERSTITIAL && isLoaded(INTERSTITIAL))
             {
                 Debug.Log("Appodeal: interstitial shown and closed");
-                if (s_interstitial != null)
+                if (s_interstitial is not null)
                 {
                     s_interstitial.onInterstitialShown();
                     s_interstitial.onInterstitialClosed();
@@ -81,7 +81,7 @@ namespace AppodealAds.Unity.Api
             if (adTypes == BANNER_BOTTOM && isLoaded(BANNER))
             {
                 Debug.Log("Appodeal: banner shown");
-                if (s_banner != null)
+                if (s_banner is not null)
                     s_banner.onBannerShown();
                 return true;
             }
@@ -95,9 +95,9 @@ namespace AppodealAds.Unity.Api
 
         private static void NotifyLoaded()
         {
-            if (s_interstitial != null && isLoaded(INTERSTITIAL))
+            if (s_interstitial is not null && isLoaded(INTERSTITIAL))
                 s_interstitial.onInterstitialLoaded(false);
-            if (s_banner != null && isLoaded(BANNER))
+            if (s_banner is not null && isLoaded(BANNER))
                 s_banner.onBannerLoaded(false);
         }
 

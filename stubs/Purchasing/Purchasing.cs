@@ -92,7 +92,7 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; internal set; } = new ProductMetadata();
         public bool availableToPurchase { get { return true; } }
-        public bool hasReceipt { get { return receipt != null; } }
+        public bool hasReceipt { get { return receipt is not null; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }

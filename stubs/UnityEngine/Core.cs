@@ -63,7 +63,7 @@ namespace UnityEngine
 
         private static void Write(object message, LogType type)
         {
-            string text = message != null ? message.ToString() : "Null";
+            string text = message is not null ? message.ToString() : "Null";
             Console.Error.WriteLine(text);
             Application.RaiseLog(text, type);
         }
@@ -107,7 +107,7 @@ namespace UnityEngine
 
         internal static void RaiseLog(string text, LogType type)
         {
-            if (logMessageReceived != null)
+            if (logMessageReceived is not null)
                 logMessageReceived(text, string.Empty, type);
         }
     }
@@ -136,7 +136,7 @@ namespace UnityEngine
             string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string dir = Path.GetDirectoryName(full);
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(x => x).FirstOrDefault() : null;
-            if (file == null)
+            if (file is null)
                 return null;
             string text = File.ReadAllText(file);
             Object asset = typeof(T) == typeof(TextAsset) ? new TextAsset(text) : (Object)JsonUtility.FromJson(text, typeof(T));
@@ -187,7 +187,7 @@ namespace UnityEngine
                 return array;
             }
             object result = Activator.CreateInstance(type);
-            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            for (Type t = type; t is not null && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -213,7 +213,7 @@ namespace UnityEngine
         {
             get
             {
-                if (s_values == null)
+                if (s_values is null)
                 {
                     s_values = File.Exists(FilePath)
                         ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))

@@ -107,7 +107,7 @@ namespace UnityEngine
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled)
                     Call(mb, "Update");
             }
-            Resume(r => (r.wait == null && r.frame < frame) || (r.wait is WaitForSeconds && now >= r.until - 1e-6));
+            Resume(r => (r.wait is null && r.frame < frame) || (r.wait is WaitForSeconds && now >= r.until - 1e-6));
             Resume(r => r.wait is WaitForEndOfFrame);
             while (s_pendingDestroy.Count > 0)
             {
@@ -115,7 +115,7 @@ namespace UnityEngine
                 s_pendingDestroy.RemoveAt(0);
                 DestroyNow(obj);
             }
-            if (s_pendingScene != null)
+            if (s_pendingScene is not null)
             {
                 string scene = s_pendingScene;
                 s_pendingScene = null;
@@ -164,7 +164,7 @@ namespace UnityEngine
         internal static void Added(Component component)
         {
             MonoBehaviour mb = component as MonoBehaviour;
-            if (mb == null || component.gameObject.prefab)
+            if (mb is null || component.gameObject.prefab)
                 return;
             if (s_building)
                 s_pendingAwake.Add(mb);
@@ -218,7 +218,7 @@ namespace UnityEngine
             if (!obj)
                 return;
             GameObject go = obj as GameObject;
-            List<Component> doomed = go != null
+            List<Component> doomed = go is not null
                 ? go.GetComponentsInChildren<Component>(true).ToList()
                 : new List<Component> { (Component)obj };
             foreach (MonoBehaviour mb in doomed.OfType<MonoBehaviour>())
@@ -232,14 +232,14 @@ namespace UnityEngine
             foreach (Component c in doomed)
             {
                 c.destroyed = true;
-                c.gameObject.destroyed = go != null;
+                c.gameObject.destroyed = go is not null;
             }
-            if (go == null)
+            if (go is null)
             {
                 ((Component)obj).gameObject.components.Remove((Component)obj);
                 return;
             }
-            if (go.transform.parent != null)
+            if (go.transform.parent is not null)
                 go.transform.parent.children.Remove(go.transform);
             roots.Remove(go);
         }
@@ -250,17 +250,17 @@ namespace UnityEngine
             Type type = mb.GetType();
             if (!s_methods.TryGetValue((type, method), out info))
             {
-                for (Type t = type; info == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                for (Type t = type; info is null && t != typeof(MonoBehaviour); t = t.BaseType)
                     info = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 s_methods[(type, method)] = info;
             }
-            if (info == null)
+            if (info is null)
                 return;
             try
             {
                 object result = info.Invoke(mb, null);
                 IEnumerator routine = result as IEnumerator;
-                if (routine != null)
+                if (routine is not null)
                     StartCoroutine(mb, routine);
             }
             catch (TargetInvocationException e)
@@ -309,7 +309,7 @@ namespace UnityEngine
             co.wait = co.routine.Current;
             co.frame = frame;
             WaitForSeconds seconds = co.wait as WaitForSeconds;
-            if (seconds != null)
+            if (seconds is not null)
                 co.until = now + seconds.seconds;
         }
 
@@ -336,7 +336,7 @@ namespace UnityEngine
             copy.active = original.active;
             map[original] = copy;
             Transform t = copy.transform;
-            if (parent != null)
+            if (parent is not null)
                 t.SetParent(parent, false);
             t.localPos = original.transform.localPos;
             t.localAngle = original.transform.localAngle;
@@ -356,7 +356,7 @@ namespace UnityEngine
 
         private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
-            for (Type type = from.GetType(); type != typeof(Component) && type != null; type = type.BaseType)
+            for (Type type = from.GetType(); type != typeof(Component) && type is not null; type = type.BaseType)
             {
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -371,10 +371,10 @@ namespace UnityEngine
         {
             Object obj = value as Object;
             Object mapped;
-            if (obj != null)
+            if (obj is not null)
                 return map.TryGetValue(obj, out mapped) ? mapped : obj;
             Array array = value as Array;
-            if (array != null)
+            if (array is not null)
             {
                 Array result = (Array)array.Clone();
                 for (int i = 0; i < array.Length; i++)
@@ -462,7 +462,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseLoaded(Scene scene)
         {
-            if (sceneLoaded != null)
+            if (sceneLoaded is not null)
                 sceneLoaded(scene, LoadSceneMode.Single);
         }
 

@@ -47,7 +47,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             Component component = original as Component;
-            if (component != null)
+            if (component is not null)
                 return Engine.Clone(component.gameObject).GetComponent(component.GetType());
             return Engine.Clone((GameObject)original);
         }
@@ -60,7 +60,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object obj)
         {
             Component component = obj as Component;
-            GameObject go = component != null ? component.gameObject : (GameObject)obj;
+            GameObject go = component is not null ? component.gameObject : (GameObject)obj;
             go.transform.root.gameObject.keep = true;
         }
 
@@ -102,7 +102,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get { return active && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); }
+            get { return active && (m_transform.parent is null || m_transform.parent.gameObject.activeInHierarchy); }
         }
 
         public void SetActive(bool value)
@@ -183,7 +183,7 @@ namespace UnityEngine
 
         public override string name
         {
-            get { return owner != null ? owner.name : null; }
+            get { return owner is not null ? owner.name : null; }
             set { owner.name = value; }
         }
 
@@ -233,7 +233,7 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root { get { return m_parent == null ? this : m_parent.root; } }
+        public Transform root { get { return m_parent is null ? this : m_parent.root; } }
 
         public int childCount { get { return children.Count; } }
 
@@ -249,19 +249,19 @@ namespace UnityEngine
             Vector2 pos = position;
             float angle = worldAngle;
             bool was = owner.activeInHierarchy;
-            if (m_parent != null)
+            if (m_parent is not null)
                 m_parent.children.Remove(this);
             else
                 Engine.roots.Remove(owner);
             m_parent = p;
-            if (p != null)
+            if (p is not null)
             {
                 p.children.Add(this);
                 owner.prefab = p.owner.prefab;
             }
             else if (!owner.prefab)
                 Engine.roots.Add(owner);
-            if (worldPositionStays && p != null)
+            if (worldPositionStays && p is not null)
             {
                 localPos = Turn(new Vector2(pos.x - p.position.x, pos.y - p.position.y), -p.worldAngle);
                 localAngle = angle - p.worldAngle;
@@ -301,7 +301,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_parent == null)
+                if (m_parent is null)
                     return localPos;
                 Vector2 offset = Turn(localPos, m_parent.worldAngle);
                 Vector3 p = m_parent.position;
@@ -311,7 +311,7 @@ namespace UnityEngine
 
         internal float worldAngle
         {
-            get { return m_parent == null ? localAngle : m_parent.worldAngle + localAngle; }
+            get { return m_parent is null ? localAngle : m_parent.worldAngle + localAngle; }
         }
 
         private static Vector2 Turn(Vector2 v, float degrees)
