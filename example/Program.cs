@@ -115,6 +115,8 @@ public static class Program
         }
         else if (button != null)
             parts.Add("[-]");
+        if (button != null && button.colors.normalColor.r < 1f)
+            parts.Add("(grey)");
         Text text = go.GetComponent<Text>();
         if (text != null)
             parts.Add("\"" + text.text + "\"");
@@ -123,9 +125,9 @@ public static class Program
             parts.Add("image:" + (image.sprite != null ? image.sprite.name : "none"));
         if (animator != null)
             parts.Add("<" + animator.state + ">");
-        float angle = go.transform.localEulerAngles.z;
-        if (parts.Count > 0 && Math.Abs(angle) > 0.5f && Math.Abs(angle - 360f) > 0.5f)
-            parts.Add(Math.Round(angle) + "°");
+        double turned = Math.Round(360f - go.transform.localEulerAngles.z) % 360;
+        if (parts.Count > 0 && turned != 0)
+            parts.Add("turned " + turned + "°");
         if (parts.Count > 0)
         {
             picture.Append(' ', depth * 2).Append(go.name).Append(' ').AppendLine(string.Join(" ", parts));
