@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -113,5 +114,27 @@ public abstract class GameTest : IDisposable
     protected static void TapTile(int cell)
     {
         Tap("GamePlay/SoilRoot/" + Tile(cell).name, 0.1f);
+    }
+
+    protected static Soil[] Soils()
+    {
+        return Find("GamePlay/SoilRoot").GetComponentsInChildren<Soil>(true);
+    }
+
+    /// <summary>
+    /// The recorded taps that win a level.
+    /// </summary>
+    protected static int[] Solution(int island, int level)
+    {
+        string line = File.ReadAllLines("Data/solutions.txt").First(x => x.StartsWith(island + "_" + level + " "));
+        return line.Split(' ').Skip(1).Select(int.Parse).ToArray();
+    }
+
+    protected static void Win(int island = 1, int level = 1)
+    {
+        Play(island, level);
+        foreach (int cell in Solution(island, level))
+            TapTile(cell);
+        Engine.RunSeconds(1.5f);
     }
 }
