@@ -31,16 +31,17 @@ public class MapTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, "Open the ice island for ")]
-    [InlineData(4, "Open the fire island for ")]
-    public void IslandsThreeAndFourOfferAPurchaseUntilAllTheirLevelsAreOpen(int island, string price)
+    [InlineData(3, "Open the ice island for ", "BtnBuy")]
+    [InlineData(4, "Open the fire island for ", "BtnClose")]
+    public void IslandsThreeAndFourOfferAPurchaseUntilAllTheirLevelsAreOpen(int island, string price, string button)
     {
         Start();
         Tap("IslandMap/Island" + island);
         Assert.Equal("Show", State("IslandMap/DialogPurchase"));
         Assert.Equal(price, TextOf("IslandMap/DialogPurchase/TxtPrice"));
-        Tap("IslandMap/DialogPurchase/BtnClose");
+        Tap("IslandMap/DialogPurchase/" + button);
         Assert.Equal("Hide", State("IslandMap/DialogPurchase"));
+        Assert.Equal(button == "BtnBuy" ? "The purchase did not go through." : null, TextOf("IslandMap/Toast/Message"));
 
         Progress.GetSection(island).Levels.ForEach(x => x.State = true);
         Tap("IslandMap/Island" + island, 2f);
