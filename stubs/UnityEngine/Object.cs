@@ -78,10 +78,6 @@ namespace UnityEngine
         internal bool keep;
         private readonly RectTransform m_transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>
         /// A new object joins the loaded scene as a root.
         /// </summary>
@@ -227,22 +223,13 @@ namespace UnityEngine
         internal float localAngle;
         private Transform m_parent;
 
-        public Transform parent
-        {
-            get { return m_parent; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return m_parent; } }
 
         public Transform root { get { return m_parent is null ? this : m_parent.root; } }
 
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
