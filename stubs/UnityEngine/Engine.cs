@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -35,7 +34,7 @@ namespace UnityEngine
             s_builders[name] = builder;
         }
 
-        public static bool HasScene(string name)
+        private static bool HasScene(string name)
         {
             return s_builders.ContainsKey(name);
         }
@@ -258,10 +257,7 @@ namespace UnityEngine
                 return;
             try
             {
-                object result = info.Invoke(mb, null);
-                IEnumerator routine = result as IEnumerator;
-                if (routine is not null)
-                    StartCoroutine(mb, routine);
+                info.Invoke(mb, null);
             }
             catch (TargetInvocationException e)
             {

@@ -46,9 +46,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            Component component = original as Component;
-            if (component is not null)
-                return Engine.Clone(component.gameObject).GetComponent(component.GetType());
             return Engine.Clone((GameObject)original);
         }
 
@@ -127,11 +124,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return GetComponents<T>().FirstOrDefault();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
         }
 
         public T[] GetComponents<T>()
@@ -227,14 +219,13 @@ namespace UnityEngine
 
         public Transform root { get { return m_parent is null ? this : m_parent.root; } }
 
-        public int childCount { get { return children.Count; } }
-
         public Transform GetChild(int index) { return children[index]; }
 
+        /// <summary>
+        /// The local position and angle stay as they are (every caller passes false).
+        /// </summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            Vector2 pos = position;
-            float angle = worldAngle;
             bool was = owner.activeInHierarchy;
             if (m_parent is not null)
                 m_parent.children.Remove(this);
@@ -248,11 +239,6 @@ namespace UnityEngine
             }
             else if (!owner.prefab)
                 Engine.roots.Add(owner);
-            if (worldPositionStays && p is not null)
-            {
-                localPos = Turn(new Vector2(pos.x - p.position.x, pos.y - p.position.y), -p.worldAngle);
-                localAngle = angle - p.worldAngle;
-            }
             Engine.ActiveChanged(owner, was);
         }
 
