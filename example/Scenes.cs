@@ -108,12 +108,14 @@ public static class Scenes
         script.BtnBack = Btn("BtnBack", menu.transform, "button-back");
 
         GameObject pauseMenu = Obj("SoundMenu", menu.transform);
+        Animator soundMenu = Anim(pauseMenu, "Hide");
         UIPauseMenu sound = pauseMenu.AddComponent<UIPauseMenu>();
         sound.SpriteSoundOn = new Sprite(NAMES.SPRITE_NAME_BUTTON_SOUND_ON);
         sound.SpriteSoundOff = new Sprite(NAMES.SPRITE_NAME_BUTTON_SOUND_OFF);
         sound.BtnSound = Btn("BtnSound", pauseMenu.transform, NAMES.SPRITE_NAME_BUTTON_SOUND_ON);
         // As an editor-set listener would be.
         Button btnMenu = Btn("BtnMenu", menu.transform, "button-menu");
+        btnMenu.onClick.AddListener(() => soundMenu.Play("Show"));
         btnMenu.onClick.AddListener(sound.Show);
         btnMenu.onClick.AddListener(sound.checkSoundState);
         script.AnimBlackScreen = BlackScreen(menu.transform);

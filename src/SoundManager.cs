@@ -21,6 +21,7 @@ public class SoundManager : Singleton<SoundManager>
     {
         PlayClickSound();
         DataLoader.Instance.UserProgress.SoundOn = !DataLoader.Instance.UserProgress.SoundOn;
+        DataLoader.Instance.SaveUserProgress();
     }
 
     public void PlaySoundWin()

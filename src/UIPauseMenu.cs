@@ -10,8 +10,7 @@ public class UIPauseMenu: MonoBehaviour{
     void Start() {
     }
     public void Show() {
-        // Each Show adds another listener, so repeated calls would toggle the sound several times
-        // per press.
+        BtnSound.onClick.RemoveListener(OnClickSound);
         BtnSound.onClick.AddListener(OnClickSound);
     }
     private void OnClickSound() {

@@ -56,10 +56,10 @@ public class MapTests : GameTest
         Assert.Contains("sound: Click", Log);
         Assert.Equal(0f, AudioListener.volume);
         Assert.Equal(NAMES.SPRITE_NAME_BUTTON_SOUND_OFF, Find("IslandMap/BtnSound").GetComponent<Image>().sprite.name);
+        Assert.False(UserProfileUtils.Load<UserProgress>(NAMES.KEY_USER_PROGRESS).SoundOn);
         Log.Clear();
         Tap("IslandMap/Island1", 2f);
         Assert.DoesNotContain(Log, x => x.StartsWith("sound:"));
-        Assert.False(UserProfileUtils.Load<UserProgress>(NAMES.KEY_USER_PROGRESS).SoundOn);
     }
 
     [Fact]
@@ -146,6 +146,8 @@ public class MapTests : GameTest
         Start();
         Engine.LoadScene(NAMES.SCENE_LEVEL);
         Engine.RunFrame();
+        Assert.False(Program.Reachable(Find("LevelMenu/SoundMenu/BtnSound").GetComponent<Button>()));
+        Tap("LevelMenu/BtnMenu");
         Tap("LevelMenu/BtnMenu");
         Tap("LevelMenu/SoundMenu/BtnSound");
         Assert.False(Progress.SoundOn);
