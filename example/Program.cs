@@ -71,19 +71,42 @@ public static class Program
     }
 
     /// <summary>
-    /// What a tap reaches: an interactable button, active, and under no Animator in state "Hide".
+    /// What a tap reaches: an interactable button, active, under no Animator in state "Hide", and
+    /// inside the open dialog when one is open.
     /// </summary>
     public static bool Reachable(Button button)
     {
         if (!button || !button.interactable || !button.gameObject.activeInHierarchy)
             return false;
+        Transform dialog = OpenDialog();
+        bool covered = dialog != null;
         for (Transform t = button.transform; t != null; t = t.parent)
         {
             Animator animator = t.GetComponent<Animator>();
             if (animator != null && animator.state == "Hide")
                 return false;
+            if (t == dialog)
+                covered = false;
         }
-        return true;
+        return !covered;
+    }
+
+    /// <summary>
+    /// The last open dialog in scene order: it covers the screen and catches the taps meant for
+    /// what lies behind it.
+    /// </summary>
+    private static Transform OpenDialog()
+    {
+        Transform open = null;
+        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+        {
+            foreach (MonoBehaviour dialog in root.GetComponentsInChildren<MonoBehaviour>())
+            {
+                if ((dialog is UIDialogBase || dialog is UIDialogPurchase) && dialog.GetComponent<Animator>().state == "Show")
+                    open = dialog.transform;
+            }
+        }
+        return open;
     }
 
     /// <summary>
@@ -108,7 +131,7 @@ public static class Program
             return;
         List<string> parts = new List<string>();
         Button button = go.GetComponent<Button>();
-        if (button != null && button.interactable)
+        if (button != null && Reachable(button))
         {
             s_buttons.Add(button);
             parts.Add("[" + s_buttons.Count + "]");

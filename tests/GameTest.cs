@@ -60,9 +60,10 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Opens a level in PlayScene, as the level list does, and runs its first frames.
+    /// Opens a level in PlayScene, as the level list does, and runs its first frames; unless kept,
+    /// the notice or tutorial that opens with the level is closed with its Play button.
     /// </summary>
-    protected static void Play(int island, int level)
+    protected static void Play(int island, int level, bool keepNotice = false)
     {
         if (Scene == string.Empty)
             Start();
@@ -71,6 +72,11 @@ public abstract class GameTest : IDisposable
         Progress.GetSection(island).Levels[level - 1].State = true;
         Engine.LoadScene(NAMES.SCENE_PLAY);
         Engine.RunSeconds(0.2f);
+        foreach (string dialog in new[] { "GamePlay/DialogNewFunction", "GamePlay/DialogTutorial" })
+        {
+            if (!keepNotice && State(dialog) == "Show")
+                Tap(dialog + "/BtnPlay", 0f);
+        }
     }
 
     /// <summary>

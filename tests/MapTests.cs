@@ -31,13 +31,14 @@ public class MapTests : GameTest
     }
 
     [Theory]
-    [InlineData(3, "Open the ice island for ", "BtnBuy")]
-    [InlineData(4, "Open the fire island for ", "BtnClose")]
+    [InlineData(3, "Open the ice island for $0.99", "BtnBuy")]
+    [InlineData(4, "Open the fire island for $0.99", "BtnClose")]
     public void IslandsThreeAndFourOfferAPurchaseUntilAllTheirLevelsAreOpen(int island, string price, string button)
     {
         Start();
         Tap("IslandMap/Island" + island);
         Assert.Equal("Show", State("IslandMap/DialogPurchase"));
+        Assert.False(Program.Reachable(Find("IslandMap/Island1").GetComponent<Button>()));
         Assert.Equal(price, TextOf("IslandMap/DialogPurchase/TxtPrice"));
         Tap("IslandMap/DialogPurchase/" + button);
         Assert.Equal("Hide", State("IslandMap/DialogPurchase"));
@@ -100,7 +101,7 @@ public class MapTests : GameTest
         Tap("IslandMap/Island3");
         Tap("IslandMap/DialogPurchase/BtnBuy");
         Assert.Equal("Ice island is open!", TextOf("IslandMap/Toast/Message"));
-        Assert.Contains(Log, x => x.StartsWith("DevToDev: real_payment transaction_id=T1"));
+        Assert.Contains("DevToDev: real_payment transaction_id=T1, price=0.99, product_name=Ice island, currency=USD", Log);
         Assert.Contains(Log, x => x.StartsWith("Firebase: real_payment"));
 
         Tap("IslandMap/BtnRemoveAds");

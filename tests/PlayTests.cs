@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -104,7 +105,7 @@ public class PlayTests : GameTest
     [Fact]
     public void TimeRunsOutAfterZeroIsShownForASecondAndPauseStopsTheClock()
     {
-        Play(1, 17);
+        Play(1, 17, true);
         int time = GameScript.Instance.TimeRequire;
         Engine.RunSeconds(2f);
         Assert.Equal(time, GameScript.Instance.TimeRequire);
@@ -153,6 +154,10 @@ public class PlayTests : GameTest
         Tap("GamePlay/BtnPause");
         Assert.Equal("Show", State("GamePlay/DialogPause"));
         Assert.True(GameScript.Instance.Pause);
+        string picture = Program.Look();
+        Assert.Equal(4, Regex.Matches(picture, "\\[\\d+\\]").Count);
+        Assert.Contains("BtnPause [-]", picture);
+        Assert.Matches("Tile\\d+\\(Clone\\)_\\d+ \\[-\\]", picture);
         Assert.Contains("Firebase: pause_game ", Log);
         Assert.Contains("AppMetrica: pause_game ", Log);
         Assert.Contains("DevToDev: pause_game ", Log);
@@ -169,7 +174,7 @@ public class PlayTests : GameTest
     [InlineData(1, 17, "DialogNewFunction", "New: time is limited!")]
     public void TutorialsAndNoticesPauseTheGameUntilPlay(int island, int level, string dialog, string page)
     {
-        Play(island, level);
+        Play(island, level, true);
         Assert.Equal("Show", State("GamePlay/" + dialog));
         Assert.True(GameScript.Instance.Pause);
         if (dialog == "DialogTutorial")

@@ -1,4 +1,4 @@
-// Stand-in for the store SDK (UnityEngine.Purchasing): no price list, and it answers unpaid unless a test's own call accepts payment.
+// Stand-in for the store SDK (UnityEngine.Purchasing): a small catalogue of its own, and it answers unpaid unless a test's own call accepts payment.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -156,6 +156,16 @@ namespace UnityEngine.Purchasing
         private static bool s_acceptPayment;
 
         /// <summary>
+        /// The store's own catalogue, by store id; a product it lacks keeps empty metadata.
+        /// </summary>
+        private static readonly Dictionary<string, ProductMetadata> s_catalogue = new Dictionary<string, ProductMetadata>
+        {
+            { "island_03", new ProductMetadata { localizedPriceString = "$0.99", localizedPrice = 0.99m, isoCurrencyCode = "USD", localizedTitle = "Ice island" } },
+            { "island_04", new ProductMetadata { localizedPriceString = "$0.99", localizedPrice = 0.99m, isoCurrencyCode = "USD", localizedTitle = "Fire island" } },
+            { "remove_ads", new ProductMetadata { localizedPriceString = "$1.99", localizedPrice = 1.99m, isoCurrencyCode = "USD", localizedTitle = "Remove ads" } }
+        };
+
+        /// <summary>
         /// Stand-in only, for a test's own call: from now on a purchase is paid.
         /// </summary>
         public static void AcceptPayment(bool accept)
@@ -164,11 +174,16 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>
-        /// Initialises at once with a product for each AddProduct.
+        /// Initialises at once with a product for each AddProduct, priced from the catalogue.
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             Store store = new Store(listener);
+            foreach (Product product in builder.products)
+            {
+                if (s_catalogue.TryGetValue(product.definition.storeSpecificId, out ProductMetadata metadata))
+                    product.metadata = metadata;
+            }
             store.products.all.AddRange(builder.products);
             listener.OnInitialized(store, store);
         }
