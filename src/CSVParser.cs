@@ -92,6 +92,8 @@ public class CSVParser {
                         current_field.Length = 0;
                         // end of line (or end of file)
                         if (c == '\n' || index == end) {
+                            // A delimiter as the very last character leaves an empty last field.
+                            if (c == m_delimiter) current_line.Add(string.Empty);
                             line_count++;
                             m_list.Add(new List<string>(current_line)); // clone
                             current_line.Clear();

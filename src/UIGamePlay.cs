@@ -95,9 +95,8 @@ public class UIGamePlay : MonoBehaviour {
         }
         int levelTotal = section.Levels.Count;
         // Levels are split evenly across the backgrounds; e.g. 40 levels and 4 backgrounds give 10
-        // per background, so level 25 uses index (25 - 1) / 10 = 2.
-        int numLevels = levelTotal / bgList.Length;
-        int index = (m_selectedLevel - 1) / numLevels;
+        // per background, so level 25 uses index (25 - 1) * 4 / 40 = 2.
+        int index = (m_selectedLevel - 1) * bgList.Length / levelTotal;
         bgImage.sprite = bgList[index];
     }
 

@@ -16,6 +16,7 @@ public class DataTests : GameTest
     [InlineData("key,English\r\nhi,Hello\r\n", "Hello")]
     [InlineData("key,English\nhi,Hello", "Hello")]
     [InlineData("key,English\nhi,Hello\nhi,Again\n", "Hello")]
+    [InlineData("key,Russian,English\nhi,Privet,", "")]
     public void CsvParserReadsQuotesLineEndsAndKeepsTheFirstOfARepeatedKey(string text, string expected)
     {
         Assert.Equal(expected, Parse(text)["English"]["hi"]);

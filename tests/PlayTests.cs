@@ -92,6 +92,17 @@ public class PlayTests : GameTest
         Assert.Contains("DevToDev: level_complete level=1, victory=True, island=1", Log);
     }
 
+    [Theory]
+    [InlineData(20, "play-bg-3")]
+    [InlineData(2, "play-bg-2")]
+    public void AnIslandsLevelsShareItsBackgroundsEvenWhenTheyDoNotDivideEvenly(int levels, string background)
+    {
+        Start();
+        Progress.GetSection(1).Levels.RemoveRange(levels, 30 - levels);
+        Play(1, levels);
+        Assert.Equal(background, Find("GamePlay/Background").GetComponent<UnityEngine.UI.Image>().sprite.name);
+    }
+
     [Fact]
     public void RunningOutOfMovesEndsTheGameWithItsSound()
     {
