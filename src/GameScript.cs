@@ -427,7 +427,7 @@ public class GameScript : Singleton<GameScript>
         }
         else
         {
-            userProgress.LevelIDLastFinished = this.m_currentSectionID;
+            userProgress.LevelIDLastFinished = this.m_selectedLevel;
             GameSection gameSection = (from x in userProgress.GameSections
                                        where x.ID == this.m_currentSectionID
                                        select x).FirstOrDefault<GameSection>();

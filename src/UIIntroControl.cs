@@ -40,6 +40,8 @@ public class UIIntroControl : MonoBehaviour {
 
     private bool m_isNextSceneLoading;
 
+    private bool m_isWizardAppearing;
+
     /// <summary>
     /// Array contains the intro text
     /// </summary>
@@ -76,6 +78,9 @@ public class UIIntroControl : MonoBehaviour {
         if (m_txtIterator < 3) {
             SetNextText();
         } else if(m_txtIterator == 3) {
+            // Taps while the wizard appears are ignored, so the last line is set only once.
+            if (m_isWizardAppearing) return;
+            m_isWizardAppearing = true;
             AnimPanelText.Play("Hide");
             AnimPanelLake.Play("wizardAppear");
             StartCoroutine(WaitForEndAnimation(AnimPanelLake, () => {
