@@ -50,7 +50,8 @@ public class AdsAppodeal : MonoBehaviour, AdsImplementation, IInterstitialAdList
             // The coroutine is started before show, so that m_responseAds exists before the close
             // callback can fire.
             StartCoroutine(WaitAdsResponseCoroutine(callback));
-            Appodeal.show(Appodeal.INTERSTITIAL);
+            // A show that fails closes the response unfinished, so the callback gets false.
+            if (!Appodeal.show(Appodeal.INTERSTITIAL)) m_responseAds.closed = true;
         }
         else
         {
@@ -60,8 +61,8 @@ public class AdsAppodeal : MonoBehaviour, AdsImplementation, IInterstitialAdList
     }
 
     /// <summary>
-    /// Waits frame by frame until onInterstitialClosed marks the response as closed. If that
-    /// callback never comes, the coroutine waits forever and the callback is never called.
+    /// Waits frame by frame until onInterstitialClosed, or a failed show, marks the response as
+    /// closed.
     /// </summary>
     IEnumerator WaitAdsResponseCoroutine(Action<bool> callback)
     {

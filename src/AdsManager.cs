@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -39,13 +40,13 @@ public class AdsManager : Singleton<AdsManager>
                 return DateTime.MinValue;
 
             var lastAdsTime = PlayerPrefs.GetString(m_keyLastSeen, string.Empty);
-            // Parsed with the current culture, matching the culture used by ToString in the
-            // setter.
-            return DateTime.Parse(lastAdsTime);
+            // Parsed with the invariant culture used by ToString in the setter, so a change of
+            // locale between sessions still reads it.
+            return DateTime.Parse(lastAdsTime, CultureInfo.InvariantCulture);
         }
         set
         {
-            PlayerPrefs.SetString(m_keyLastSeen, value.ToString());
+            PlayerPrefs.SetString(m_keyLastSeen, value.ToString(CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }

@@ -35,6 +35,8 @@ public class UIDialogRateMe : UIDialogBase {
     }
 
     private void OnRateMeClick(int btnid) {
+        // A second star tapped while the first lights up is ignored.
+        if (Singleton<DataLoader>.Instance.UserProgress.RateMeDone) return;
         Singleton<SoundManager>.Instance.PlayClickSound();
         // Rating is stored before the store opens, so any star press ends the every tenth win
         // prompt.
