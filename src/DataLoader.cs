@@ -27,7 +27,7 @@ public class DataLoader : Singleton<DataLoader>
 		DontDestroyOnLoad(gameObject);
 		if (m_console == null && ConsoleGUIPrefab != null)
 		{
-			m_console = (GameObject)Instantiate(ConsoleGUIPrefab);
+			m_console = Instantiate(ConsoleGUIPrefab);
 		}
 	}
 
@@ -140,8 +140,7 @@ public class DataLoader : Singleton<DataLoader>
 				{
 					return string.Empty;
 				}
-				string arg = JsonUtility.FromJson<BuildVersion>(textAsset.text).ToString();
-				m_version = "ver." + arg;
+				m_version = "ver." + JsonUtility.FromJson<BuildVersion>(textAsset.text).ToString();
 			}
 			return m_version;
 		}

@@ -24,7 +24,7 @@ public class MoveTool : MonoBehaviour
 
     private void Update()
     {
-        this.m_curTime += Time.deltaTime * this.m_speed * (float)this.sign;
+        this.m_curTime += Time.deltaTime * this.m_speed * this.sign;
         // On the turning frame the position is not updated, so the end point is never drawn
         // exactly.
         if ((this.sign == 1 && this.m_curTime >= 1f) || (this.sign == -1 && this.m_curTime <= 0f))
