@@ -63,9 +63,9 @@ public class InAppManager : Singleton<InAppManager>, IStoreListener
         m_store = Singleton<DataLoader>.Instance.AppStore;
 
 
-        var rosBySDU = Singleton<DataLoader>.Instance.GameSettings.PurchaseIds.FirstOrDefault(x => x.Store == m_store);
-        if (rosBySDU != null)
-            m_inAppList = rosBySDU.Iap;
+        var iapByStore = Singleton<DataLoader>.Instance.GameSettings.PurchaseIds.FirstOrDefault(x => x.Store == m_store);
+        if (iapByStore != null)
+            m_inAppList = iapByStore.Iap;
         foreach (var iap in m_inAppList)
         {
             Debug.LogFormat("INAPP Manager: Init: sku={0}, consume={1}, store={2}", iap.sku, iap.Consumer, m_store);

@@ -169,11 +169,11 @@ public class UIGamePlay : MonoBehaviour {
         if(dialog == null) {
             return;
         }
-        UIDialogGameOver tutor = dialog as UIDialogGameOver;
-        if(tutor == null) {
+        UIDialogGameOver gameOverDialog = dialog as UIDialogGameOver;
+        if(gameOverDialog == null) {
             return;
         }
-        tutor.Show(this);
+        gameOverDialog.Show(this);
     }
 
     /// <summary>
@@ -184,14 +184,14 @@ public class UIGamePlay : MonoBehaviour {
         if (dialog == null) {
             yield break;
         }
-        UIDialogLevelComplete tutor = dialog as UIDialogLevelComplete;
-        if (tutor == null) {
+        UIDialogLevelComplete levelCompleteDialog = dialog as UIDialogLevelComplete;
+        if (levelCompleteDialog == null) {
             yield break;
         }
         yield return new WaitForSeconds(0.5f);
 
         // Show next dialog
-        tutor.Show(this, string.Format("{0} - {1}", m_currentSectionID, m_selectedLevel));
+        levelCompleteDialog.Show(this, string.Format("{0} - {1}", m_currentSectionID, m_selectedLevel));
     }
 
     /// <summary>
@@ -244,12 +244,12 @@ public class UIGamePlay : MonoBehaviour {
         if (dialog == null) {
             return;
         }
-        UIDialogNewFunction tutor = dialog as UIDialogNewFunction;
-        if (tutor == null) {
+        UIDialogNewFunction newFunctionDialog = dialog as UIDialogNewFunction;
+        if (newFunctionDialog == null) {
             return;
         }
         m_gameScript.Pause = true;
-        tutor.Show(message, () => {
+        newFunctionDialog.Show(message, () => {
             m_gameScript.Pause = false;
         });
     }
@@ -262,11 +262,11 @@ public class UIGamePlay : MonoBehaviour {
         if (dialog == null) {
             return;
         }
-        UIDialogRateMe tutor = dialog as UIDialogRateMe;
-        if (tutor == null) {
+        UIDialogRateMe rateMeDialog = dialog as UIDialogRateMe;
+        if (rateMeDialog == null) {
             return;
         }
-        tutor.Show();
+        rateMeDialog.Show();
     }
 
     /// <summary>
