@@ -34,7 +34,7 @@ public class GameScript : Singleton<GameScript>
 
     private UserProgress m_userProgress;
 
-    private GameLevelProperty m_GameLevel;
+    private GameLevelProperty m_levelData;
 
     private GameTimer m_timer;
 
@@ -105,7 +105,7 @@ public class GameScript : Singleton<GameScript>
     private void Start()
     {
         // The first flow check waits 0.1 s rather than running in Awake.
-        base.StartCoroutine(this.WaitAndDo(new Action(this.CheckLogic)));
+        base.StartCoroutine(this.WaitAndDo(this.CheckLogic));
     }
 
     private IEnumerator WaitAndDo(Action callback)
@@ -131,26 +131,26 @@ public class GameScript : Singleton<GameScript>
         Debug.Log("GAMESCRIPT: Load Data: file name:" + path);
         TextAsset textAsset = Resources.Load<TextAsset>(path);
         // Throws if the level file is missing, because textAsset is then null.
-        this.m_GameLevel = JsonUtility.FromJson<GameLevelProperty>(textAsset.text);
+        this.m_levelData = JsonUtility.FromJson<GameLevelProperty>(textAsset.text);
     }
 
     private void initLevel(int level)
     {
         this.isGameOver = false;
-        this.RotateCount = this.m_GameLevel.turn;
+        this.RotateCount = this.m_levelData.turn;
         // A turn or time value of 0 or less means the level has no such limit.
         this.HasRotateCount = (this.RotateCount > 0);
-        this.TimeRequire = this.m_GameLevel.time;
+        this.TimeRequire = this.m_levelData.time;
         this.HasTimeRequire = (this.TimeRequire > 0);
         if (this.HasTimeRequire)
         {
             this.m_timer = base.gameObject.AddComponent<GameTimer>();
-            this.m_timer.OnSecondTimer = (Action)Delegate.Combine(this.m_timer.OnSecondTimer, new Action(this.OnTimerAction));
+            this.m_timer.OnSecondTimer += this.OnTimerAction;
             this.m_timer.StartTimer();
             this.m_uiGamePlay.SetTargetLabel(string.Format(Localizator.Get("time_left"), this.TimeRequire));
         }
-        // num runs 0..4 alongside i and always equals the column i % 5.
-        int num = 0;
+        // column runs 0..4 alongside i and always equals i % 5.
+        int column = 0;
         this.soilList = new List<Soil>();
         // The board is 7 rows of 5 columns. Cells 31 and 33 always become hidden placeholders, so
         // soilList keeps one entry per index.
@@ -164,33 +164,33 @@ public class GameScript : Singleton<GameScript>
                 RectTransform rectTransform = (RectTransform)gameObject.transform;
                 rectTransform.SetParent(this.SoilRoot, false);
                 // Columns are 115 apart, from -230 to 230.
-                float x = -230f + 115f * (float)(i % 5);
+                float x = -230f + 115f * (i % 5);
                 // Odd columns drop 65, half a row, to form the hex offset. Example: i = 6 is
                 // column 1, row 1, so x = -115 and y = 370 - 131 - 65 = 174.
-                float y = (float)((num % 2 != 0) ? (370 - 131 * (i / 5) - 65) : (370 - 131 * (i / 5)));
+                float y = (column % 2 != 0) ? (370 - 131 * (i / 5) - 65) : (370 - 131 * (i / 5));
                 rectTransform.anchoredPosition = new Vector2(x, y);
-                Soil component = gameObject.GetComponent<Soil>();
+                Soil soil = gameObject.GetComponent<Soil>();
                 // A soil ID of 0 marks an empty cell; it is created, then hidden below.
-                component.Init(this.m_uiGamePlay, i, id == 0);
+                soil.Init(this.m_uiGamePlay, i, id == 0);
                 if (id == 1)
                 {
-                    component.IsEnd = this.isEndSoil(i);
+                    soil.IsEnd = this.isEndSoil(i);
                 }
                 if (id > 0)
                 {
-                    component.polutionID = this.getPolutionID(i);
-                    component.purifierID = this.getPurifierID(i);
-                    component.SetPurifierColor(this.getPurifierID(i));
-                    component.SetPolutionColor(this.getPolutionID(i));
+                    soil.polutionID = this.getPolutionID(i);
+                    soil.purifierID = this.getPurifierID(i);
+                    soil.SetPurifierColor(this.getPurifierID(i));
+                    soil.SetPolutionColor(this.getPolutionID(i));
                 }
-                component.HasPurifier = this.soilHasPurifier(i);
-                component.HasPolution = this.soilHasPolution(i);
+                soil.HasPurifier = this.soilHasPurifier(i);
+                soil.HasPolution = this.soilHasPolution(i);
                 if (this.getSoilRotation(i) != 0)
                 {
                     // Each rotation step turns the tile 60 degrees clockwise.
                     this.setSoilRotation(this.getSoilRotation(i), gameObject);
                 }
-                component.HasWater = this.soilHasWater(i);
+                soil.HasWater = this.soilHasWater(i);
                 if (id == 0)
                 {
                     gameObject.SetActive(false);
@@ -199,19 +199,19 @@ public class GameScript : Singleton<GameScript>
             }
             else
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.soilPrefab[0]);
-                gameObject2.name = gameObject2.name + "_" + i.ToString();
-                RectTransform rectTransform2 = (RectTransform)gameObject2.transform;
-                rectTransform2.SetParent(this.SoilRoot, false);
-                Soil component2 = gameObject2.GetComponent<Soil>();
-                component2.Init(this.m_uiGamePlay, i, true);
-                gameObject2.SetActive(false);
-                this.soilList.Add(component2);
+                GameObject placeholderObject = UnityEngine.Object.Instantiate<GameObject>(this.soilPrefab[0]);
+                placeholderObject.name = placeholderObject.name + "_" + i.ToString();
+                RectTransform placeholderTransform = (RectTransform)placeholderObject.transform;
+                placeholderTransform.SetParent(this.SoilRoot, false);
+                Soil placeholderSoil = placeholderObject.GetComponent<Soil>();
+                placeholderSoil.Init(this.m_uiGamePlay, i, true);
+                placeholderObject.SetActive(false);
+                this.soilList.Add(placeholderSoil);
             }
-            num++;
-            if (num == 5)
+            column++;
+            if (column == 5)
             {
-                num = 0;
+                column = 0;
             }
         }
         // Neighbours are linked only after every cell exists, because they are looked up by index.
@@ -222,8 +222,7 @@ public class GameScript : Singleton<GameScript>
     {
         for (int i = 0; i < this.soilList.Count; i++)
         {
-            Soil.Neighbours soilNeighbours = this.GetSoilNeighbours(i);
-            this.soilList[i].SetNeighbours(soilNeighbours);
+            this.soilList[i].SetNeighbours(this.GetSoilNeighbours(i));
         }
     }
 
@@ -323,12 +322,12 @@ public class GameScript : Singleton<GameScript>
             this.resetWater(i);
             this.resetDirty(i);
         }
-        List<Soil> list = (from x in this.soilList
-                           where x.HasWater
-                           select x).ToList<Soil>();
-        for (int i = 0; i < list.Count; i++)
+        List<Soil> wateredSoils = (from x in this.soilList
+                                   where x.HasWater
+                                   select x).ToList<Soil>();
+        for (int i = 0; i < wateredSoils.Count; i++)
         {
-            list[i].CheckSoilNeighbours();
+            wateredSoils[i].CheckSoilNeighbours();
         }
         for (int i = 0; i < this.soilList.Count; i++)
         {
@@ -371,32 +370,32 @@ public class GameScript : Singleton<GameScript>
         // board.
         if (soil.soilID == 14 && soil.HasWater)
         {
-            Soil soil2 = this.soilList.Where((Soil x) => x.soilID == 14 && !x.Equals(soil)).FirstOrDefault<Soil>();
-            if (soil2 != null)
+            Soil otherDoor = this.soilList.Where((Soil x) => x.soilID == 14 && !x.Equals(soil)).FirstOrDefault<Soil>();
+            if (otherDoor != null)
             {
-                soil2.HasWater = true;
+                otherDoor.HasWater = true;
                 if (soil.polutionID != 0)
                 {
-                    soil2.PolutionID = soil.PolutionID;
+                    otherDoor.PolutionID = soil.PolutionID;
                 }
-                soil2.CheckSoilNeighbours();
+                otherDoor.CheckSoilNeighbours();
             }
         }
     }
 
     public void setPolutionID(int pos)
     {
-        this.soilList[pos].PolutionID = this.m_GameLevel.soilList[pos].polutionID;
+        this.soilList[pos].PolutionID = this.m_levelData.soilList[pos].polutionID;
     }
 
     public int getPolutionID(int pos)
     {
-        return this.m_GameLevel.soilList[pos].polutionID;
+        return this.m_levelData.soilList[pos].polutionID;
     }
 
     public int getPurifierID(int pos)
     {
-        return this.m_GameLevel.soilList[pos].purifierID;
+        return this.m_levelData.soilList[pos].purifierID;
     }
 
     private void completeGame(bool iswin)
@@ -407,7 +406,7 @@ public class GameScript : Singleton<GameScript>
         {
             // The tick handler is removed before the timer is destroyed, so no further ticks can
             // call completeGame.
-            this.m_timer.OnSecondTimer = (Action)Delegate.Remove(this.m_timer.OnSecondTimer, new Action(this.OnTimerAction));
+            this.m_timer.OnSecondTimer -= this.OnTimerAction;
             UnityEngine.Object.Destroy(this.m_timer);
             this.m_timer = null;
         }
@@ -455,15 +454,15 @@ public class GameScript : Singleton<GameScript>
 
     private int countFreshSprout()
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < this.soilList.Count; i++)
         {
             if (this.soilList[i].IsEnd && this.soilList[i].HasWater)
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     private bool checkDirtySprout()
@@ -521,37 +520,37 @@ public class GameScript : Singleton<GameScript>
 
     private bool isEndSoil(int i)
     {
-        return this.m_GameLevel.soilList[i].isEnd;
+        return this.m_levelData.soilList[i].isEnd;
     }
 
     private bool soilHasWater(int i)
     {
-        return this.m_GameLevel.soilList[i].hasWater;
+        return this.m_levelData.soilList[i].hasWater;
     }
 
     private bool soilHasPurifier(int i)
     {
-        return this.m_GameLevel.soilList[i].hasPurifier;
+        return this.m_levelData.soilList[i].hasPurifier;
     }
 
     private bool soilHasPolution(int i)
     {
-        return this.m_GameLevel.soilList[i].hasPolution;
+        return this.m_levelData.soilList[i].hasPolution;
     }
 
     private int getSoilID(int i)
     {
-        return this.m_GameLevel.soilList[i].soilID;
+        return this.m_levelData.soilList[i].soilID;
     }
 
     private int getSoilRotation(int i)
     {
-        return this.m_GameLevel.soilList[i].rotation;
+        return this.m_levelData.soilList[i].rotation;
     }
 
     private void setSoilRotation(int rotation, GameObject soilObj)
     {
         // Negative Z is clockwise on screen, 60 degrees per step.
-        soilObj.transform.Rotate(0f, 0f, (float)(-(float)rotation * 60));
+        soilObj.transform.Rotate(0f, 0f, -rotation * 60f);
     }
 }
